@@ -70,7 +70,7 @@ public class Leaderboards : MonoBehaviour {
 	public static Leaderboards SP = null;
 
 	/// <summary>
-	/// Registers function delegates for subsequent callbacks from the Amazon API. 
+	/// Registers function delegates for subsequent callbacks from the Amazon and Game Center APIs. 
 	/// </summary>
 	void OnEnable()
 	{
@@ -80,10 +80,12 @@ public class Leaderboards : MonoBehaviour {
         GameCircleManager.requestLocalPlayerScoreSucceededEvent += requestLocalPlayerScoreSucceededEvent;
         GameCircleManager.requestScoresFailedEvent += requestScoreFailedEvent;
         GameCircleManager.requestScoresSucceededEvent += requestScoreSucceededEvent;
+        GameCenterManager.scoresLoaded += scoresLoaded;
+        GameCenterManager.scoresForPlayerIdLoaded += scoresForPlayerIdLoaded;
 	}
 
 	/// <summary>
-	/// Unregisters Amazon api delegates. 
+	/// Unregisters Amazon and Game Center api delegates. 
 	/// </summary>
 	void OnDisable()
 	{
@@ -93,6 +95,8 @@ public class Leaderboards : MonoBehaviour {
 		GameCircleManager.requestLocalPlayerScoreSucceededEvent -= requestLocalPlayerScoreSucceededEvent;
 		GameCircleManager.requestScoresFailedEvent -= requestScoreFailedEvent;
 		GameCircleManager.requestScoresSucceededEvent -= requestScoreSucceededEvent;
+		GameCenterManager.scoresLoaded -= scoresLoaded;
+		GameCenterManager.scoresForPlayerIdLoaded -= scoresForPlayerIdLoaded;
 	}
 	
 	void Awake() {
@@ -200,7 +204,11 @@ public class Leaderboards : MonoBehaviour {
 				{
 					if(GameSettings.HWRBuildSettings.IsAmazon())
                     {
-                        GameCircle.requestScores("track" + i, GameCircleLeaderboardScope.GLOBAL, 1, 50);
+                        GameCircle.requestScores("track" + i, GameCircleLeaderboardScope.FRIENDS, 1, 50);
+                    }
+                    else
+                    {
+                        GameCenterBinding.retrieveScores(true, GameCenterLeaderboardTimeScope.Week, 1, 50, "track" + i);
                     }
 				}
            }
@@ -258,7 +266,7 @@ public class Leaderboards : MonoBehaviour {
             }
             else
             {
-                GameCircle.requestScores("track" + i, GameCircleLeaderboardScope.FRIENDS, 1, 25);
+                GameCircle.requestScores("track" + i, GameCircleLeaderboardScope.GLOBAL, 1, 25);
                 yield return new WaitForSeconds(0.1f);
             }
 
@@ -404,9 +412,8 @@ public class Leaderboards : MonoBehaviour {
 		
 		loadingMyScoresForTrack++;
 		
-		// The chain stops once the counter reaches the total level count, and then the next stage
-		// starts.
-		if(loadingMyScoresForTrack >= Unlocks.GetTotalLevels())
+		// The chain stops once every available track has answered, and then the next stage starts.
+		if(loadingMyScoresForTrack > Unlocks.GetTotalAvailableTracks())
 		{
 			LoadLeaderboards();
 		}

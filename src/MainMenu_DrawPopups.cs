@@ -560,10 +560,7 @@ public partial class MainMenu : MonoBehaviour
                         audio.PlayOneShot(switchSound);
                         PlayerPrefs.SetString("tiltControls", "false");
                     }
-                    // With tilt chosen this shows the buttonControl image and the other branch
-                    // shows tiltControl, both sized from tiltControl; the image follows the
-                    // toggle's alternative choice.
-                    GUI.DrawTexture( new Rect(580, 459-welcomeDownShift, tiltControl.width, tiltControl.height), buttonControl);
+                    GUI.DrawTexture( new Rect(580, 459-welcomeDownShift, tiltControl.width, tiltControl.height), tiltControl);
                 }
                 else
                 {
@@ -573,7 +570,7 @@ public partial class MainMenu : MonoBehaviour
                         audio.PlayOneShot(switchSound);
                         PlayerPrefs.SetString("tiltControls", "true");
                     }
-                    GUI.DrawTexture( new Rect(580, 459-welcomeDownShift, tiltControl.width, tiltControl.height), tiltControl);
+                    GUI.DrawTexture( new Rect(580, 459-welcomeDownShift, tiltControl.width, tiltControl.height), buttonControl);
                 }
                 PlainTexture(220, 295+welcomeOffsetY-welcomeDownShift, popup_Separator);
 
