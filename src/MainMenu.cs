@@ -196,7 +196,7 @@ public partial class MainMenu : MonoBehaviour
 		float y = 140 + row * 80;
 		PlainTexture(230, y, icon);
 		StyledText(310, y + 20, text, skin.FindStyle("PopupText"));
-		StyledText(620, y + 20, PlayerPrefs.GetString(promoKey, "false") == "true" ? "DONE" : "+" + credits + " CASH", skin.FindStyle("PopupText"));
+		StyledText(620, y + 20, "+" + credits + " CASH", skin.FindStyle("PopupText"));
 
 		if (GUI.Button(new Rect(220, y, 585, 75), string.Empty, nullStyle))
 		{
