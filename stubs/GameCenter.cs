@@ -22,7 +22,6 @@ public static class GameCenterManager
 	public static event Action<List<GameCenterScore>> friendsLoaded;
 	public static event Action playerAuthenticated;
 
-	internal static void Answer(Action answer) { EngineLoop.Later(answer); }
 	internal static void Scores(List<GameCenterScore> s) { scoresLoaded?.Invoke(s); }
 	internal static void PlayerScores(List<GameCenterScore> s) { scoresForPlayerIdLoaded?.Invoke(s); }
 	internal static void Friends(List<GameCenterScore> s) { friendsLoaded?.Invoke(s); }
@@ -48,7 +47,7 @@ public static class GameCenterBinding
 	public static void authenticateLocalPlayer()
 	{
 		if (Exists)
-			GameCenterManager.Answer(() =>
+			EngineLoop.Later(() =>
 			{
 				player = OnlineData.Load().player;
 				if (player != null)
@@ -76,7 +75,7 @@ public static class GameCenterBinding
 		List<GameCenterScore> scores = friendsOnly && data.player == null ? new List<GameCenterScore>()
 			: Convert(data.Ranked(leaderboardId, friendsOnly).Where(s => s.rank >= firstRank && s.rank <= lastRank));
 		Debug.Log("GameCenter: retrieveScores " + leaderboardId + (friendsOnly ? " friends " : " all ") + firstRank + "-" + lastRank + ": " + Names(scores));
-		GameCenterManager.Answer(() => GameCenterManager.Scores(scores));
+		EngineLoop.Later(() => GameCenterManager.Scores(scores));
 	}
 
 	public static void retrieveScoresForPlayerId(string playerId, string leaderboardId)
@@ -85,7 +84,7 @@ public static class GameCenterBinding
 			return;
 		List<GameCenterScore> scores = Convert(OnlineData.Load().Ranked(leaderboardId, false).Where(s => s.id == playerId));
 		Debug.Log("GameCenter: retrieveScoresForPlayerId " + playerId + " " + leaderboardId + ": " + Names(scores));
-		GameCenterManager.Answer(() => GameCenterManager.PlayerScores(scores));
+		EngineLoop.Later(() => GameCenterManager.PlayerScores(scores));
 	}
 
 	/// <summary>Answers friendsLoaded with one entry a friend (playerId and alias).</summary>
@@ -94,7 +93,7 @@ public static class GameCenterBinding
 		if (isPlayerAuthenticated())
 		{
 			List<GameCenterScore> friends = OnlineData.Load().friends.Select(f => new GameCenterScore { playerId = f[1], alias = f[2], isFriend = true }).ToList();
-			GameCenterManager.Answer(() => GameCenterManager.Friends(friends));
+			EngineLoop.Later(() => GameCenterManager.Friends(friends));
 		}
 	}
 

@@ -77,9 +77,7 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.GetComponent<AudioSource>(); } }
 	}
 
-	public class Behaviour : Component { }
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		public void StartCoroutine(IEnumerator routine)
 		{
@@ -391,7 +389,7 @@ namespace UnityEngine
 	/// </summary>
 	public static class EngineLoop
 	{
-		public const float step = 0.02f;
+		private const float step = 0.02f;
 		internal static List<Component> behaviours = new List<Component>();
 		internal static List<string> drawn = new List<string>();
 		internal static Vector2? click;
