@@ -223,8 +223,8 @@ public class Leaderboards : MonoBehaviour {
                 }
                 else
                 {
-                    // Amazon own scores start at track 1. Each success callback requests the next
-                    // track.
+                    // Amazon own scores start at track 1. Each answer, or failure, requests the
+                    // next track.
                     loadingMyScoresForTrack = 1;
                     GameCircle.requestLocalPlayerScore("track" + loadingMyScoresForTrack, GameCircleLeaderboardScope.FRIENDS);
                 }
@@ -379,6 +379,8 @@ public class Leaderboards : MonoBehaviour {
 
 	private void requestLocalPlayerScoreFailedEvent(string error)
 	{
+		// A failed track counts as one with no entry, so the chain still moves on.
+		requestLocalPlayerScoreSucceededEvent("-1", "-1");
 	}
 
 	/// <summary>
@@ -427,6 +429,11 @@ public class Leaderboards : MonoBehaviour {
 
 	private void requestScoreFailedEvent(string error)
 	{
+		// A failed board still counts as one answer, so the stage still moves on.
+		if (++gotLeaderboards >= Unlocks.GetTotalAvailableTracks())
+		{
+			LoadLeaderboards();
+		}
 	}
 
 	/// <summary>

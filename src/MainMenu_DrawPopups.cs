@@ -93,8 +93,6 @@ public partial class MainMenu : MonoBehaviour
 					// so a volume set elsewhere is lost after a mute and unmute.
 					AudioListener.volume = GameSettings.MUSIC_VOLUME;
 					PlayerPrefs.SetString("gameVolume", "true");
-
-                    audio.PlayOneShot(switchSound);
 				}
 			}
 			GUI.color = Color.white;

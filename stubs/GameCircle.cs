@@ -47,8 +47,21 @@ public static class GameCircleManager
 			playerAliasFailedEvent?.Invoke("nobody is signed in");
 	}
 
-	internal static void Scores(GameCircleLeaderboard board) { requestScoresSucceededEvent?.Invoke(board); }
-	internal static void LocalScore(string rank, string score) { requestLocalPlayerScoreSucceededEvent?.Invoke(rank, score); }
+	internal static void Scores(GameCircleLeaderboard board)
+	{
+		if (board != null)
+			requestScoresSucceededEvent?.Invoke(board);
+		else
+			requestScoresFailedEvent?.Invoke("nobody is signed in");
+	}
+
+	internal static void LocalScore(string rank, string score)
+	{
+		if (rank != null)
+			requestLocalPlayerScoreSucceededEvent?.Invoke(rank, score);
+		else
+			requestLocalPlayerScoreFailedEvent?.Invoke("nobody is signed in");
+	}
 }
 
 public static class GameCircle
@@ -67,8 +80,15 @@ public static class GameCircle
 
 	public static void requestScores(string leaderboardId, GameCircleLeaderboardScope scope, int startRank, int count)
 	{
+		OnlineData data = OnlineData.Load();
+		if (data.player == null && scope == GameCircleLeaderboardScope.FRIENDS)
+		{
+			Debug.Log("GameCircle: requestScores " + leaderboardId + " " + scope + ": failed, nobody is signed in");
+			EngineLoop.Later(() => GameCircleManager.Scores(null));
+			return;
+		}
 		GameCircleLeaderboard board = new GameCircleLeaderboard { id = leaderboardId };
-		foreach (OnlineScore s in OnlineData.Load().Ranked(leaderboardId, scope == GameCircleLeaderboardScope.FRIENDS).Skip(startRank - 1).Take(count))
+		foreach (OnlineScore s in data.Ranked(leaderboardId, scope == GameCircleLeaderboardScope.FRIENDS).Skip(startRank - 1).Take(count))
 			board.scores.Add(new GameCircleScore { playerAlias = s.alias, rank = s.rank, scoreValue = s.value });
 		Debug.Log("GameCircle: requestScores " + leaderboardId + " " + scope + " " + startRank + "+" + count + ": " + string.Join(", ", board.scores.Select(s => s.rank + ". " + s.playerAlias)));
 		EngineLoop.Later(() => GameCircleManager.Scores(board));
@@ -77,7 +97,13 @@ public static class GameCircle
 	public static void requestLocalPlayerScore(string leaderboardId, GameCircleLeaderboardScope scope)
 	{
 		OnlineData data = OnlineData.Load();
-		OnlineScore mine = data.Ranked(leaderboardId, scope == GameCircleLeaderboardScope.FRIENDS).FirstOrDefault(s => data.player != null && s.id == data.player[1]);
+		if (data.player == null)
+		{
+			Debug.Log("GameCircle: requestLocalPlayerScore " + leaderboardId + " " + scope + ": failed, nobody is signed in");
+			EngineLoop.Later(() => GameCircleManager.LocalScore(null, null));
+			return;
+		}
+		OnlineScore mine = data.Ranked(leaderboardId, scope == GameCircleLeaderboardScope.FRIENDS).FirstOrDefault(s => s.id == data.player[1]);
 		Debug.Log("GameCircle: requestLocalPlayerScore " + leaderboardId + " " + scope + ": " + (mine != null ? "rank " + mine.rank : "none"));
 		EngineLoop.Later(() => GameCircleManager.LocalScore(mine != null ? mine.rank.ToString() : "-1", mine != null ? mine.value.ToString() : "-1"));
 	}

@@ -56,6 +56,11 @@ public class ScoreTableTests
 		Assert.Equal(new[] { "Zoe", "Ana", "Speedy" }, Names(world[0]));
 		Assert.True(world[0][2].isMine && !world[0][0].isFriend);
 		Assert.Equal(57.1f, world[0][0].time);
+
+		// Nobody signed in: the friends and own-score requests fail, and the world stage still follows.
+		Menu.Start("--platform Android", online: online.Replace("player p1 Speedy\n", string.Empty), build: "AMAZON");
+		Menu.RunUntil(() => world[0].Count > 0);
+		Assert.Equal(new[] { "Zoe", "Ana", "Speedy" }, Names(world[0]));
 	}
 
 	[Fact]
