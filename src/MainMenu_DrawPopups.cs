@@ -230,7 +230,7 @@ public partial class MainMenu : MonoBehaviour
                 if (curRenderY > (achievementsScrollPos.y+550))
                    continue;
                    
-                PlainTexture(0,125+curRenderY,popup_Separator);
+                PlainTexture(0,achivY+curRenderY,popup_Separator);
                 string awTitle = Achievements.SP.GetAchievTitle(awCode);
                 string awDescr = Achievements.SP.GetAchievDescr(awCode);
                 
