@@ -491,9 +491,7 @@ public partial class MainMenu : MonoBehaviour
 
 			title = "WELCOME TO HIGHWAY RALLY!";
 			
-			string tmpText = string.Empty;                     
-
-            tmpText = "Enter your racer name:";
+            string tmpText = "Enter your racer name:";
             GUI.color = Color.black;
 			StyledText(244, 144, tmpText, skin.FindStyle("PopupText"));
             GUI.color = Color.white;
@@ -607,7 +605,7 @@ public partial class MainMenu : MonoBehaviour
 		{
 			title = "NOT ENOUGH CASH";
 			
-			string tmpText = string.Empty;
+			string tmpText;
 			// Only on iPhone does the text mention buying cash, matching the buy button drawn only
 			// there below.
 			if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -725,8 +723,7 @@ public partial class MainMenu : MonoBehaviour
         {
 			title = "Welcome back!";
 
-            string tmpText = string.Empty;
-			tmpText = "\nFor returning to the game you received" +
+			string tmpText = "\nFor returning to the game you received" +
 							    "\n" + welcomeBackCreditsBonus + " free credits." +
 								"\n\nGo set some new records!";
 
@@ -739,8 +736,7 @@ public partial class MainMenu : MonoBehaviour
         {
 			title = "OPENED LINK";
 
-            string tmpText = string.Empty;
-			tmpText = "\nThe link has opened in a pop-up." +
+			string tmpText = "\nThe link has opened in a pop-up." +
 							    "\n\nIf nothing appears, your browser has" +
 								"\nblocked this pop-up and you'll need to" +
                                 "\nopen it manually." +
