@@ -421,8 +421,7 @@ public class Leaderboards : MonoBehaviour {
 		}
 		else
 		{
-			string		leaderboardId = "track" + loadingMyScoresForTrack;
-			GameCircle.requestLocalPlayerScore(leaderboardId, GameCircleLeaderboardScope.FRIENDS);
+			GameCircle.requestLocalPlayerScore("track" + loadingMyScoresForTrack, GameCircleLeaderboardScope.FRIENDS);
 		}
 
 	}
